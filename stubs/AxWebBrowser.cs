@@ -79,6 +79,7 @@ namespace AxSHDocVw
 			view.Dock = DockStyle.Fill;
 			view.AutoScroll = true;
 			view.BackColor = Color.White;
+			view.MouseDown += delegate { Focus(); };
 			Controls.Add(view);
 		}
 
@@ -303,6 +304,7 @@ namespace AxSHDocVw
 		{
 			control.Text = text;
 			control.AutoSize = true;
+			control.MouseDown += delegate { Focus(); };
 			control.MaximumSize = new Size(Math.Max(view.ClientSize.Width - 30, 200), 0);
 			view.Controls.Add(control);
 		}

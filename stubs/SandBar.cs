@@ -55,6 +55,7 @@ namespace TD.SandBar
 			button.FlatStyle = FlatStyle.Flat;
 			button.FlatAppearance.BorderSize = 0;
 			button.AutoSize = true;
+			button.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			button.TextImageRelation = TextImageRelation.ImageBeforeText;
 			button.Click += delegate
 			{

@@ -36,11 +36,19 @@ namespace WeifenLuo.WinFormsUI
 		internal Button button;
 		internal DockState dockState;
 		internal DockPanel dockPanel;
+		private Form mdiParent;
 		private DockAreas dockableAreas = DockAreas.Document | DockAreas.DockLeft | DockAreas.DockRight | DockAreas.DockBottom;
 
 		public DockContent()
 		{
 			page.Tag = this;
+		}
+
+		// Kept here and not handed to Form: the panel hosts the content in a tab, MDI child or not.
+		public new Form MdiParent
+		{
+			get { return mdiParent; }
+			set { mdiParent = value; }
 		}
 
 		public DockAreas DockableAreas
@@ -179,14 +187,13 @@ namespace WeifenLuo.WinFormsUI
 		{
 			if (!contents.Contains(content))
 			{
-				content.MdiParent = null;
 				content.TopLevel = false;
 				content.FormBorderStyle = FormBorderStyle.None;
 				content.Dock = DockStyle.Fill;
 				content.page.Controls.Add(content);
 				content.dockPanel = this;
 				contents.Add(content);
-				content.Enter += delegate { activeContent = content; };
+				Watch(content, content);
 				content.Disposed += delegate { Remove(content); };
 				content.Show();
 				int first = 0;
@@ -200,6 +207,15 @@ namespace WeifenLuo.WinFormsUI
 				Place(content, (TabControl)content.page.Parent);
 			activeContent = content;
 			CheckDocument();
+		}
+
+		// A content is entered when any control in it takes the focus.
+		private void Watch(Control control, DockContent content)
+		{
+			control.GotFocus += delegate { activeContent = content; };
+			control.ControlAdded += delegate(object sender, ControlEventArgs e) { Watch(e.Control, content); };
+			foreach (Control child in control.Controls)
+				Watch(child, content);
 		}
 
 		internal void SetState(DockContent content, DockState state)
@@ -244,7 +260,13 @@ namespace WeifenLuo.WinFormsUI
 		{
 			TabControl tabs = content.page.Parent as TabControl;
 			if (tabs != null)
+			{
+				// A neighbour is selected first: Mono shows no page when the selected one is removed.
+				int index = tabs.TabPages.IndexOf(content.page);
+				if (tabs.SelectedIndex == index && tabs.TabCount > 1)
+					tabs.SelectedIndex = index == 0 ? 1 : index - 1;
 				tabs.TabPages.Remove(content.page);
+			}
 			if (content.button != null && content.button.Parent != null)
 				content.button.Parent.Controls.Remove(content.button);
 		}
