@@ -154,7 +154,7 @@ namespace Browser.Net
 		{
 			// Roots the folder tree at the current user's Favorites folder. The root's Tag holds
 			// that full path for GreetTree.
-			string path=Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+			string path=Favorites.FolderPath();
 			TreeNode tnd = new TreeNode();
 			tnd.Text="Favorites"; 
 			tnd.ImageIndex=0;
@@ -173,7 +173,7 @@ namespace Browser.Net
 			foreach ( string str in System.IO.Directory.GetDirectories(trn.Tag.ToString()))
 			{
 				TreeNode tn = new TreeNode();
-				tn.Text = str.Substring(str.LastIndexOf("\\")+1);
+				tn.Text = str.Substring(str.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 				tn.Tag = str;
 				tn.ImageIndex = 0;
 				trn.Nodes.Add(tn);
@@ -184,7 +184,7 @@ namespace Browser.Net
 		private void button1_Click(object sender, System.EventArgs e)
 		{
 			string url=mb.fc_url.Text ;
-			string path=Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+			string path=Favorites.FolderPath();
 			// Only the node's Text is used, so a nested folder resolves to Favorites\<leaf name>,
 			// not its full path. Throws if no node is selected.
 			string savepath=tv_colltion.SelectedNode.Text ;
@@ -195,9 +195,9 @@ namespace Browser.Net
 		{   
 			
 
-			string path=Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+			string path=Favorites.FolderPath();
 			// An existing shortcut is never overwritten; the save is silently skipped.
-			if ( !System.IO.File.Exists(path+"\\"+filename+savepath+".url")){
+			if ( !System.IO.File.Exists(path+System.IO.Path.DirectorySeparatorChar+filename+savepath+".url")){
 
 					
 			IWshRuntimeLibrary.IWshShell_Class shell = new IWshRuntimeLibrary.IWshShell_ClassClass();
@@ -206,11 +206,11 @@ namespace Browser.Net
 			// The root node's text is "Favorites" and means the Favorites folder itself, not a
 			// subfolder of that name.
 			if ( savepath=="Favorites"){
-			iws = shell.CreateShortcut(Environment.GetFolderPath(Environment.SpecialFolder.Favorites )+"\\"+filename+".url") as IWshRuntimeLibrary.IWshURLShortcut;
+			iws = shell.CreateShortcut(path+System.IO.Path.DirectorySeparatorChar+filename+".url") as IWshRuntimeLibrary.IWshURLShortcut;
 			}
 			else
 			{
-				iws = shell.CreateShortcut(Environment.GetFolderPath(Environment.SpecialFolder.Favorites )+"\\"+savepath+"\\"+filename+".url") as IWshRuntimeLibrary.IWshURLShortcut;
+				iws = shell.CreateShortcut(path+System.IO.Path.DirectorySeparatorChar+savepath+System.IO.Path.DirectorySeparatorChar+filename+".url") as IWshRuntimeLibrary.IWshURLShortcut;
 			}
 			
 			

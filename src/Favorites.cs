@@ -116,22 +116,30 @@ namespace Browser.Net
 		}
 
 		/// <summary>
-		/// Appends to the existing nodes, so callers must clear the tree first. Builds the path as
+		/// The favorites folder, which AddFavorites and UpdateFavorites use too. Builds the path as
 		/// &lt;system drive&gt;\Documents and Settings\&lt;user&gt;\Favorites. For example,
 		/// C:\WINDOWS\system32 gives C:\Documents and Settings\&lt;user&gt;\Favorites.
+		/// </summary>
+		public static string FolderPath()
+		{
+			string temp=System.Environment.SystemDirectory;
+			temp=temp.Substring(0,temp.IndexOf(System.IO.Path.DirectorySeparatorChar)+1);
+			return temp+"Documents and Settings"+System.IO.Path.DirectorySeparatorChar+Environment.UserName +System.IO.Path.DirectorySeparatorChar+"Favorites";
+		}
+
+		/// <summary>
+		/// Appends to the existing nodes, so callers must clear the tree first.
 		/// </summary>
 		public void Init()
 		{
 
-			string temp=System.Environment.SystemDirectory;
-			temp=temp.Substring(0,temp.IndexOf("\\")+1);
-			temp=temp+"Documents and Settings\\"+Environment.UserName +"\\Favorites";
+			string temp=FolderPath();
 			// Top-level folders come first, each filled recursively, and loose shortcut files
 			// follow. Image 0 is a folder and image 1 is a bookmark.
 			foreach ( string str in System.IO.Directory.GetDirectories(temp))
 			{
 				TreeNode tn = new TreeNode();
-				tn.Text = str.Substring(str.LastIndexOf("\\")+1);
+				tn.Text = str.Substring(str.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 				tn.Tag = str;
 				tn.ImageIndex = 0;
 				tv_colltion.Nodes.Add(tn);
@@ -142,7 +150,7 @@ namespace Browser.Net
 			{
 				TreeNode tn = new TreeNode();
 				// The tree shows the file name without ".url".
-				tn.Text = str.Substring(str.LastIndexOf("\\")+1).Replace(".url","");
+				tn.Text = str.Substring(str.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1).Replace(".url","");
 				tn.Tag = str;
 				tn.ImageIndex = 1;
 				tv_colltion.Nodes.Add(tn);
@@ -160,7 +168,7 @@ namespace Browser.Net
 			foreach ( string str in System.IO.Directory.GetDirectories(trn.Tag.ToString()))
 			{
 				TreeNode tn = new TreeNode();
-				tn.Text = str.Substring(str.LastIndexOf("\\")+1);
+				tn.Text = str.Substring(str.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 				tn.Tag = str;
 				tn.ImageIndex = 0;
 				trn.Nodes.Add(tn);
@@ -170,7 +178,7 @@ namespace Browser.Net
 			foreach ( string str in System.IO.Directory.GetFiles(trn.Tag.ToString()))
 			{
 				TreeNode tn = new TreeNode();
-				tn.Text = str.Substring(str.LastIndexOf("\\")+1).Replace(".url","");
+				tn.Text = str.Substring(str.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1).Replace(".url","");
 				tn.Tag = str;
 				tn.ImageIndex = 1;
 				trn.Nodes.Add(tn);

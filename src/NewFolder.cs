@@ -98,23 +98,23 @@ namespace Browser.Net
 					TreeNode tn  = selectNode.Parent;
 					// An empty name checks the parent path with a trailing backslash, which
 					// exists, so it is reported as a duplicate.
-					if(Directory.Exists(tn.Tag.ToString() + "\\" + this.tb_name.Text))
+					if(Directory.Exists(tn.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text))
 					{
 						MessageBox.Show("同名文件夹已经存在，请重新命名。");
 						return;
 					}
 					else
 					{
-						Directory.CreateDirectory(tn.Tag.ToString() + "\\" + this.tb_name.Text);
+						Directory.CreateDirectory(tn.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text);
 						TreeNode newNode = new TreeNode();
 						newNode.Text = this.tb_name.Text;
-						newNode.Tag = tn.Tag.ToString() + "\\" + this.tb_name.Text;
+						newNode.Tag = tn.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text;
 						tn.Nodes.Add(newNode);
 					}
 				}
 				else
 				{
-					if(Directory.Exists(selectNode.Tag.ToString() + "\\" + this.tb_name.Text))
+					if(Directory.Exists(selectNode.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text))
 					{
 						MessageBox.Show("同名文件夹已经存在，请重新命名。");
 						return;
@@ -122,10 +122,10 @@ namespace Browser.Net
 					else
 					{
 						//子节点
-						Directory.CreateDirectory(selectNode.Tag.ToString() + "\\" + this.tb_name.Text);
+						Directory.CreateDirectory(selectNode.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text);
 						TreeNode newNode = new TreeNode();
 						newNode.Text = this.tb_name.Text;
-						newNode.Tag = selectNode.Tag.ToString() + "\\" + this.tb_name.Text;
+						newNode.Tag = selectNode.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text;
 						selectNode.Nodes.Add(newNode);
 					}
 				}

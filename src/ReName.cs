@@ -114,11 +114,11 @@ namespace Browser.Net
 					{
 						//文件夹
 						DirectoryInfo dir = new DirectoryInfo(tn.Tag.ToString());
-						dir.MoveTo(dir.Parent.FullName + "\\" + this.tb_name.Text);
+						dir.MoveTo(dir.Parent.FullName + Path.DirectorySeparatorChar + this.tb_name.Text);
 						tn.Text = this.tb_name.Text;
 						// After MoveTo the DirectoryInfo points at the new path, whose parent is
 						// the same folder as before.
-						tn.Tag = dir.Parent.FullName + "\\" + this.tb_name.Text;
+						tn.Tag = dir.Parent.FullName + Path.DirectorySeparatorChar + this.tb_name.Text;
 					}
 					else
 					{
@@ -126,9 +126,9 @@ namespace Browser.Net
 						string temp = tn.Tag.ToString();
 						FileInfo file = new FileInfo(temp);
 						// .url is always appended, so typing "news.url" produces "news.url.url".
-						file.MoveTo(file.Directory.FullName + "\\" + this.tb_name.Text + ".url");
+						file.MoveTo(file.Directory.FullName + Path.DirectorySeparatorChar + this.tb_name.Text + ".url");
 						tn.Text = this.tb_name.Text;
-						tn.Tag = file.Directory.FullName + "\\" + this.tb_name.Text + ".url";
+						tn.Tag = file.Directory.FullName + Path.DirectorySeparatorChar + this.tb_name.Text + ".url";
 					}
 					this.Close();
 				}

@@ -143,11 +143,7 @@ namespace Browser.Net
 
 		private void TreeInit()
 		{
-			string root = System.Environment.SystemDirectory;
-			// Keeps only the drive of the system folder, e.g. "C:\Windows\system32" gives "C:\",
-			// so the favorites path is built on the system drive.
-			root = root.Substring(0,root.IndexOf("\\")+1);
-			root += "Documents and Settings\\"+System.Environment.UserName+"\\Favorites";
+			string root = Favorites.FolderPath();
 
 			TreeNode treeRoot = new TreeNode();
 			treeRoot.Text = "我的收藏夹";
@@ -168,7 +164,7 @@ namespace Browser.Net
 			{
 				TreeNode subTrn	= new TreeNode();
 
-				subTrn.Text	= dir.Substring(dir.LastIndexOf("\\")+1);
+				subTrn.Text	= dir.Substring(dir.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 				subTrn.Tag	= dir;
 				subTrn.ImageIndex = 0;
 				subTrn.SelectedImageIndex = 0; 
@@ -184,7 +180,7 @@ namespace Browser.Net
 
 				// Every ".url" in the name is removed, not just the extension, e.g. "a.url.url"
 				// shows as "a".
-				subTrn.Text	= file.Substring(file.LastIndexOf("\\")+1).Replace(".url","");
+				subTrn.Text	= file.Substring(file.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1).Replace(".url","");
 				subTrn.Tag	= file;
 				subTrn.ImageIndex = 1;
 				subTrn.SelectedImageIndex = 1; 
@@ -283,8 +279,8 @@ namespace Browser.Net
 			// Directory; a folder with other flags set, such as ReadOnly, takes the file branch.
 			if (System.IO.File.GetAttributes(oldNode.Tag.ToString()).ToString() == "Directory")
 			{
-				System.IO.Directory.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+"\\"+oldNode.Text);
-				oldNode.Tag = newNode.Tag.ToString() + "\\" + oldNode.Text;
+				System.IO.Directory.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text);
+				oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text;
 				// The moved node is cloned into the target before removal, so its subtree comes
 				// along with the updated Tag; child Tags still hold the old paths.
 				newNode.Nodes.Add((TreeNode)oldNode.Clone());
@@ -296,8 +292,8 @@ namespace Browser.Net
 			{
 				// The file name is rebuilt from the node text plus ".url", so an entry loaded with
 				// another extension gets a new name on move.
-				System.IO.File.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+"\\"+oldNode.Text+".url");
-				oldNode.Tag = newNode.Tag.ToString() + "\\" + oldNode.Text +".url";
+				System.IO.File.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text+".url");
+				oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text +".url";
 				newNode.Nodes.Add((TreeNode)oldNode.Clone());
 				oldNode.Remove();
 				System.IO.File.Delete(oldPath);
