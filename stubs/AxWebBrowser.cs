@@ -164,7 +164,14 @@ namespace AxSHDocVw
 			Thread thread = new Thread(delegate()
 			{
 				string html = Fetch(url);
-				BeginInvoke((MethodInvoker)delegate { Show(url, html, index, id); });
+				try
+				{
+					BeginInvoke((MethodInvoker)delegate { Show(url, html, index, id); });
+				}
+				catch (InvalidOperationException)
+				{
+					// The browser was closed while the page loaded.
+				}
 			});
 			thread.IsBackground = true;
 			thread.Start();

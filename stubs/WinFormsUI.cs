@@ -273,7 +273,7 @@ namespace WeifenLuo.WinFormsUI
 
 		private void Remove(DockContent content)
 		{
-			if (!contents.Contains(content))
+			if (Disposing || !contents.Contains(content))
 				return;
 			contents.Remove(content);
 			if (activeAutoHideContent == content)
