@@ -143,7 +143,7 @@ namespace AxSHDocVw
 		}
 
 		// The load under way is not shown.
-		public new void Stop()
+		public void Stop()
 		{
 			load++;
 		}
@@ -236,7 +236,7 @@ namespace AxSHDocVw
 			Match match = Regex.Match(html, "<title[^>]*>(.*?)</title>", Html);
 			if (match.Success)
 			{
-				title = Text(match.Groups[1].Value).Trim();
+				title = PlainText(match.Groups[1].Value).Trim();
 				html = html.Remove(match.Index, match.Length);
 			}
 			int at = 0;
@@ -252,7 +252,7 @@ namespace AxSHDocVw
 					continue;
 				}
 				string target = uri.AbsoluteUri;
-				string text = Text(link.Groups[2].Value).Trim();
+				string text = PlainText(link.Groups[2].Value).Trim();
 				bool blank = Regex.IsMatch(link.Groups[1].Value, "target\\s*=\\s*[\"']?_blank", RegexOptions.IgnoreCase);
 				LinkLabel label = new LinkLabel();
 				Add(label, text == "" ? target : text);
@@ -288,7 +288,7 @@ namespace AxSHDocVw
 				browser.Open(url, -1);
 		}
 
-		private static string Text(string html)
+		private static string PlainText(string html)
 		{
 			html = Regex.Replace(html, "\\s+", " ");
 			html = Regex.Replace(html, "<(br|p|div|li|tr|h\\d)\\b[^>]*>", "\n", RegexOptions.IgnoreCase);
@@ -297,7 +297,7 @@ namespace AxSHDocVw
 
 		private void AddText(string html)
 		{
-			string[] lines = Text(html).Split('\n');
+			string[] lines = PlainText(html).Split('\n');
 			for (int i = 0; i < lines.Length; i++)
 			{
 				if (lines[i].Trim() != "")

@@ -149,6 +149,15 @@ namespace WeifenLuo.WinFormsUI
 			Controls.Add(tabs);
 		}
 
+		// Auto-hidden contents are not among the panel's controls, so each content is disposed here.
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				foreach (DockContent content in contents.ToArray())
+					content.Dispose();
+			base.Dispose(disposing);
+		}
+
 		public DockContent ActiveDocument
 		{
 			get { return documents.SelectedTab == null ? null : (DockContent)documents.SelectedTab.Tag; }
