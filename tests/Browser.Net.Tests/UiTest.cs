@@ -22,7 +22,7 @@ namespace Browser.Net.Tests
 		protected readonly List<string> Unexpected = new List<string>();
 		protected MainBrowser Main;
 		private readonly Queue<Answer> answers = new Queue<Answer>();
-		private readonly HashSet<Form> answered = new HashSet<Form>();
+		private readonly Dictionary<Form, DateTime> answered = new Dictionary<Form, DateTime>();
 		private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 
 		protected UiTest()
@@ -55,8 +55,19 @@ namespace Browser.Net.Tests
 		private void Tick(object sender, EventArgs e)
 		{
 			Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-			if (top == null || !answered.Add(top))
+			if (top == null)
 				return;
+			if (answered.ContainsKey(top))
+			{
+				// A dialog still open well after its answer is stuck: it is closed, and counted.
+				if (DateTime.Now - answered[top] > TimeSpan.FromSeconds(5))
+				{
+					Unexpected.Add("left open: " + Text(top));
+					top.Close();
+				}
+				return;
+			}
+			answered[top] = DateTime.Now;
 			top.VisibleChanged += delegate { answered.Remove(top); };
 			if (answers.Count == 0 || !answers.Peek().Key(top))
 			{
