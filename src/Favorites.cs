@@ -190,14 +190,12 @@ namespace Browser.Net
 		private void tv_colltion_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
 			string url="";
-			// Any path containing "url" is treated as a shortcut. Folder nodes are expected to
-			// fail this test and do nothing.
-			if ( e.Node.Tag.ToString().LastIndexOf("url")>-1)
+			// Only a .url file is a shortcut; folder nodes do nothing.
+			if ( e.Node.Tag.ToString().EndsWith(".url"))
 			{
 				url = MyClass.FileControl.Read(e.Node.Tag.ToString());
-				// Takes the text from the last "URL=" up to the last "Modified". Throws if either
-				// marker is missing or "Modified" comes before "URL=".
-				url=url.Substring(url.LastIndexOf("URL="),url.LastIndexOf("Modified")-url.LastIndexOf("URL=")) ;
+				// Takes the text from the last "URL=" to the end of its line.
+				url=url.Substring(url.LastIndexOf("URL=")).Split('\r','\n')[0] ;
 				url=url.Replace("URL=","");
 
 				try

@@ -100,11 +100,11 @@ namespace Browser.Net.Tests
 			Bookmark("A.url", new Uri(Page("a.htm", "Page A", "")).AbsoluteUri, false);
 			Directory.CreateDirectory(Path.Combine(FavoritesDir, "Curling"));
 			Start();
-			Pane.tv_colltion.SelectedNode = Node(Pane.tv_colltion.Nodes, "Curling");
-			Assert.Null(Main.dp_main.ActiveDocument);
 			Pane.tv_colltion.SelectedNode = Node(Pane.tv_colltion.Nodes, "A");
 			IEWindow ie = (IEWindow)Main.dp_main.ActiveDocument;
 			Until(() => ie.TabText == "Page A");
+			Pane.tv_colltion.SelectedNode = Node(Pane.tv_colltion.Nodes, "Curling");
+			Assert.Single(Contents<IEWindow>());
 		}
 
 		[Fact]
