@@ -185,9 +185,9 @@ namespace Browser.Net
 		{
 			string url=mb.fc_url.Text ;
 			string path=Favorites.FolderPath();
-			// Only the node's Text is used, so a nested folder resolves to Favorites\<leaf name>,
-			// not its full path. Throws if no node is selected.
-			string savepath=tv_colltion.SelectedNode.Text ;
+			// A folder is given by its path under the favorites folder, the root by its Text
+			// "Favorites". Throws if no node is selected.
+			string savepath=tv_colltion.SelectedNode.Parent==null ? tv_colltion.SelectedNode.Text : tv_colltion.SelectedNode.Tag.ToString().Substring(path.Length+1) ;
 			addFavorites(url,tb_name.Text.Replace("://","--"),savepath);
 			this.Close();
 		}
@@ -197,7 +197,7 @@ namespace Browser.Net
 
 			string path=Favorites.FolderPath();
 			// An existing shortcut is never overwritten; the save is silently skipped.
-			if ( !System.IO.File.Exists(path+System.IO.Path.DirectorySeparatorChar+filename+savepath+".url")){
+			if ( !System.IO.File.Exists(path+System.IO.Path.DirectorySeparatorChar+(savepath=="Favorites" ? "" : savepath+System.IO.Path.DirectorySeparatorChar)+filename+".url")){
 
 					
 			IWshRuntimeLibrary.IWshShell_Class shell = new IWshRuntimeLibrary.IWshShell_ClassClass();
