@@ -119,6 +119,9 @@ namespace Browser.Net
 						// After MoveTo the DirectoryInfo points at the new path, whose parent is
 						// the same folder as before.
 						tn.Tag = dir.Parent.FullName + Path.DirectorySeparatorChar + this.tb_name.Text;
+						// The nodes underneath are read again from the new path.
+						tn.Nodes.Clear();
+						uf.GreetTree(tn);
 					}
 					else
 					{

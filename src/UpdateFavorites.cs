@@ -156,7 +156,7 @@ namespace Browser.Net
 			tv_colltion.Nodes[0].Expand();
 		}
 
-		private void GreetTree(TreeNode trn)
+		public void GreetTree(TreeNode trn)
 		{
 			// Folders are added before files and each folder is filled recursively, so the whole
 			// tree is read at load.
@@ -281,8 +281,10 @@ namespace Browser.Net
 			{
 				System.IO.Directory.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text);
 				oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text;
-				// The moved node is cloned into the target before removal, so its subtree comes
-				// along with the updated Tag; child Tags still hold the old paths.
+				// The nodes underneath are read again from the new place, then the moved node is
+				// cloned into the target before removal.
+				oldNode.Nodes.Clear();
+				GreetTree(oldNode);
 				newNode.Nodes.Add((TreeNode)oldNode.Clone());
 				oldNode.Remove();
 				if (System.IO.Directory.Exists(oldPath))
