@@ -96,7 +96,7 @@ namespace Browser.Net
 				{
 					//主节点
 					TreeNode tn  = selectNode.Parent;
-					// An empty name checks the parent path with a trailing backslash, which
+					// An empty name checks the parent path with a trailing separator, which
 					// exists, so it is reported as a duplicate.
 					if(Directory.Exists(tn.Tag.ToString() + Path.DirectorySeparatorChar + this.tb_name.Text))
 					{

@@ -282,7 +282,7 @@ namespace WeifenLuo.WinFormsUI
 
 		private void Remove(DockContent content)
 		{
-			if (Disposing || !contents.Contains(content))
+			if (!contents.Contains(content))
 				return;
 			contents.Remove(content);
 			if (activeAutoHideContent == content)
