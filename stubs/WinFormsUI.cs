@@ -184,10 +184,7 @@ namespace WeifenLuo.WinFormsUI
 				if (old != null && old.dockState >= DockState.DockLeftAutoHide)
 					Unplace(old);
 				if (value != null)
-				{
 					Place(value, areas[((int)value.dockState - 2) % 3]);
-					activeContent = value;
-				}
 				UpdateAreas();
 			}
 		}
@@ -214,7 +211,6 @@ namespace WeifenLuo.WinFormsUI
 				SetState(content, content.dockState - 3);
 			else
 				Place(content, (TabControl)content.page.Parent);
-			activeContent = content;
 			CheckDocument();
 		}
 
