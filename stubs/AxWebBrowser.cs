@@ -227,7 +227,7 @@ namespace AxSHDocVw
 			locationURL = url;
 			Uri page;
 			if (!Uri.TryCreate(url, UriKind.Absolute, out page))
-				page = new Uri(Path.GetFullPath(url));
+				page = new Uri(Path.GetFullPath(url == "" ? "." : url));
 			view.SuspendLayout();
 			while (view.Controls.Count > 0)
 				view.Controls[0].Dispose();

@@ -182,7 +182,11 @@ namespace WeifenLuo.WinFormsUI
 				DockContent old = activeAutoHideContent;
 				activeAutoHideContent = value;
 				if (old != null && old.dockState >= DockState.DockLeftAutoHide)
+				{
+					// Sliding back keeps the content's button on its strip.
 					Unplace(old);
+					strips[((int)old.dockState - 2) % 3].Controls.Add(old.button);
+				}
 				if (value != null)
 					Place(value, areas[((int)value.dockState - 2) % 3]);
 				UpdateAreas();
