@@ -188,7 +188,11 @@ namespace Browser.Net
 			// A folder is given by its path under the favorites folder, the root by its Text
 			// "Favorites". Throws if no node is selected.
 			string savepath=tv_colltion.SelectedNode.Parent==null ? tv_colltion.SelectedNode.Text : tv_colltion.SelectedNode.Tag.ToString().Substring(path.Length+1) ;
-			addFavorites(url,tb_name.Text.Replace("://","--"),savepath);
+			// Characters that a file name can't hold become "-".
+			string filename=tb_name.Text.Replace("://","--");
+			foreach (char c in System.IO.Path.GetInvalidFileNameChars())
+				filename=filename.Replace(c,'-');
+			addFavorites(url,filename,savepath);
 			this.Close();
 		}
 		public void addFavorites(string url , string filename, string savepath)

@@ -116,12 +116,15 @@ namespace Browser.Net
 		}
 
 		/// <summary>
-		/// The favorites folder, which AddFavorites and UpdateFavorites use too. Builds the path as
+		/// The favorites folder, which AddFavorites and UpdateFavorites use too: the system's own
+		/// where it names one, else built as
 		/// &lt;system drive&gt;\Documents and Settings\&lt;user&gt;\Favorites. For example,
 		/// C:\WINDOWS\system32 gives C:\Documents and Settings\&lt;user&gt;\Favorites.
 		/// </summary>
 		public static string FolderPath()
 		{
+			if (Environment.GetFolderPath(Environment.SpecialFolder.Favorites)!="")
+				return Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
 			string temp=System.Environment.SystemDirectory;
 			temp=temp.Substring(0,temp.IndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 			return temp+"Documents and Settings"+System.IO.Path.DirectorySeparatorChar+Environment.UserName +System.IO.Path.DirectorySeparatorChar+"Favorites";

@@ -89,7 +89,7 @@ namespace Browser.Net
 		}
 
 		/// <summary>
-		/// Navigation runs on a new thread each time it is called. The thread is kept so Dispose
+		/// Navigation starts from a new thread each time it is called. The thread is kept so Dispose
 		/// can abort it.
 		/// </summary>
 		public void Thred()
@@ -99,15 +99,18 @@ namespace Browser.Net
 
 			tr.Start() ;
 		}
+		private delegate void OpenHandler(string url,AxSHDocVw.AxWebBrowser ax);
+
 		/// <summary>
-		/// Errors from navigation are shown in a message box instead of ending the thread.
+		/// The browser control belongs to the window's thread, so openB runs there. Errors from
+		/// navigation are shown in a message box instead of ending the thread.
 		/// </summary>
 		private void openT()
 		{
 			
 			try
 			{
-				this.openB(this.url,this.b_oa) ;
+				this.Invoke(new OpenHandler(this.openB),new object[]{this.url,this.b_oa}) ;
 			}
 			catch (Exception ex)
 			{
@@ -133,15 +136,15 @@ namespace Browser.Net
 		}
 		/// <summary>
 		/// Returning the new tab's browser through ppDisp makes the popup load inside that tab
-		/// instead of a separate window.
+		/// instead of a separate window. The browser control exists only once the tab is shown.
 		/// </summary>
 		private void b_oa_NewWindow2(object sender, AxSHDocVw.DWebBrowserEvents2_NewWindow2Event e)
 		{
 			IEWindow ie=new IEWindow();
 
-			e.ppDisp=ie.b_oa.Application ;
 			ie.DockableAreas =WeifenLuo.WinFormsUI.DockAreas.Document;
 			ie.Show(this.DockPanel );
+			e.ppDisp=ie.b_oa.Application ;
 		}
 
 		private void button1_Click_1(object sender, System.EventArgs e)
@@ -186,7 +189,8 @@ namespace Browser.Net
 
 		private void b_oa_StatusTextChange(object sender, AxSHDocVw.DWebBrowserEvents2_StatusTextChangeEvent e)
 		{
-			MessageBox.Show(this.b_oa.StatusText);
+			MainBrowser mb=(MainBrowser)this.DockPanel.Parent ;
+			mb.sb_status.Text=this.b_oa.StatusText;
 		}
 
 		private void button1_Click(object sender, System.EventArgs e)

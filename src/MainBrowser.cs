@@ -406,9 +406,9 @@ namespace Browser.Net
 				if(this.dp_main.ActiveDocument.GetType().ToString().Equals("Browser.Net.IEWindow"))
 				{
 					IEWindow great = (IEWindow)dp_main.ActiveDocument;
-					// Refresh2 takes its argument by reference, so a local variable is needed
-					// rather than a literal.
-					Object oRefresh = new Object();
+					// Refresh2 takes its level by reference, so a local variable is needed
+					// rather than a literal; 3 is REFRESH_COMPLETELY.
+					Object oRefresh = 3;
 					great.b_oa.Refresh2(ref oRefresh);
 				}
 			}
@@ -524,10 +524,13 @@ namespace Browser.Net
 					
 					// The page is downloaded again from the address bar text, not from what the
 					// tab shows. An edited address saves a different page.
-					using(System.IO.Stream s = wc.OpenRead(fc_url.Text))
+					byte[] bt = wc.DownloadData(fc_url.Text);
+					using(System.IO.Stream s = new System.IO.MemoryStream(bt))
 					{
-						// The text is decoded as GB2312 whatever the page itself declares.
-						System.IO.StreamReader oda = new System.IO.StreamReader(s,Encoding.GetEncoding("GB2312"));
+						// The text is decoded in the charset that the page declares in its header
+						// or its first bytes, and as GB2312 where it declares none.
+						System.Text.RegularExpressions.Match charset = System.Text.RegularExpressions.Regex.Match(wc.ResponseHeaders["Content-Type"]+Encoding.ASCII.GetString(bt,0,Math.Min(bt.Length,1024)),"charset=[\"']?([-\\w]+)",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+						System.IO.StreamReader oda = new System.IO.StreamReader(s,Encoding.GetEncoding(charset.Success ? charset.Groups[1].Value : "GB2312"));
 						string str;
 						string all = "";
 						// ReadLine drops the original line endings, and each line is rejoined with

@@ -88,11 +88,10 @@ namespace Browser.Net
 
 			try
 			{
-				// Only an attribute set of exactly Directory counts as a folder. A folder also
-				// marked ReadOnly is treated like a file, so the new folder goes into its parent.
-				// The root node always takes the else branch, and with no selection the null node
-				// throws.
-				if(!File.GetAttributes(selectNode.Tag.ToString()).ToString().Equals("Directory") & selectNode.Text != "我的收藏夹")
+				// A folder is known by its Directory attribute, whatever other flags it has; beside
+				// a bookmark the new folder goes into the bookmark's folder. The root node always
+				// takes the else branch, and with no selection the null node throws.
+				if((File.GetAttributes(selectNode.Tag.ToString()) & FileAttributes.Directory) != FileAttributes.Directory & selectNode.Text != "我的收藏夹")
 				{
 					//主节点
 					TreeNode tn  = selectNode.Parent;

@@ -109,8 +109,8 @@ namespace Browser.Net
 			{
 				try
 				{
-					// Only an attribute set of exactly Directory takes the folder branch.
-					if(File.GetAttributes(tn.Tag.ToString()).ToString().Equals("Directory"))
+					// A folder is known by its Directory attribute, whatever other flags it has.
+					if((File.GetAttributes(tn.Tag.ToString()) & FileAttributes.Directory) == FileAttributes.Directory)
 					{
 						//文件夹
 						DirectoryInfo dir = new DirectoryInfo(tn.Tag.ToString());

@@ -222,7 +222,7 @@ namespace Browser.Net
 			{
 				try
 				{
-					if (System.IO.File.GetAttributes(tv_colltion.SelectedNode.Tag.ToString()).ToString().Equals("Directory"))
+					if ((System.IO.File.GetAttributes(tv_colltion.SelectedNode.Tag.ToString()) & System.IO.FileAttributes.Directory) == System.IO.FileAttributes.Directory)
 						System.IO.Directory.Delete(tv_colltion.SelectedNode.Tag.ToString(),true);
 					else
 						System.IO.File.Delete(tv_colltion.SelectedNode.Tag.ToString());
@@ -239,9 +239,12 @@ namespace Browser.Net
 
 		private void bt_rename_Click(object sender, System.EventArgs e)
 		{
+			if (tv_colltion.SelectedNode == null)
+				return;
 			ReName rn = new ReName();
 			rn.Owner = this;
 			rn.ShowDialog();
+			rn.Dispose();
 		}
 
 		private void tv_colltion_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
@@ -252,13 +255,16 @@ namespace Browser.Net
 			TreeNode temp	 = new TreeNode();
 
 			oldNode = (TreeNode)e.Data.GetData(oldNode.GetType());
+			// A drop that brings no entry or misses every node does nothing.
+			if (oldNode == null || newNode == null)
+				return;
 
 			string oldPath	= oldNode.Tag.ToString();
 
 			// The drop target is the node selected by DragOver; a folder or the root takes the
 			// dragged entry itself, a bookmark file redirects the drop to its parent folder.
 			if (
-				(System.IO.File.GetAttributes(newNode.Tag.ToString()).ToString() == "Directory")
+				((System.IO.File.GetAttributes(newNode.Tag.ToString()) & System.IO.FileAttributes.Directory) == System.IO.FileAttributes.Directory)
 				||
 				(newNode.Text =="我的收藏夹")
 				)
@@ -274,32 +280,42 @@ namespace Browser.Net
 					return;
 				newNode = tv_colltion.SelectedNode.Parent;
 			}
+			// A folder is not moved into itself or a folder below it, and the root stays.
+			for (TreeNode up = newNode; up != null; up = up.Parent)
+				if (up == oldNode)
+					return;
 
-			// GetAttributes gives the text "Directory" only when the attributes are exactly
-			// Directory; a folder with other flags set, such as ReadOnly, takes the file branch.
-			if (System.IO.File.GetAttributes(oldNode.Tag.ToString()).ToString() == "Directory")
+			try
 			{
-				System.IO.Directory.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text);
-				oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text;
-				// The nodes underneath are read again from the new place, then the moved node is
-				// cloned into the target before removal.
-				oldNode.Nodes.Clear();
-				GreetTree(oldNode);
-				newNode.Nodes.Add((TreeNode)oldNode.Clone());
-				oldNode.Remove();
-				if (System.IO.Directory.Exists(oldPath))
-					System.IO.Directory.Delete(oldPath,true);
+				// A folder is known by its Directory attribute, whatever other flags it has.
+				if ((System.IO.File.GetAttributes(oldNode.Tag.ToString()) & System.IO.FileAttributes.Directory) == System.IO.FileAttributes.Directory)
+				{
+					System.IO.Directory.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text);
+					oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text;
+					// The nodes underneath are read again from the new place, then the moved node is
+					// cloned into the target before removal.
+					oldNode.Nodes.Clear();
+					GreetTree(oldNode);
+					newNode.Nodes.Add((TreeNode)oldNode.Clone());
+					oldNode.Remove();
+					if (System.IO.Directory.Exists(oldPath))
+						System.IO.Directory.Delete(oldPath,true);
+				}
+				else
+				{
+					// The file name is rebuilt from the node text plus ".url", so an entry loaded with
+					// another extension gets a new name on move.
+					System.IO.File.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text+".url");
+					oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text +".url";
+					newNode.Nodes.Add((TreeNode)oldNode.Clone());
+					oldNode.Remove();
+					System.IO.File.Delete(oldPath);
+				}		
 			}
-			else
+			catch(Exception ex)
 			{
-				// The file name is rebuilt from the node text plus ".url", so an entry loaded with
-				// another extension gets a new name on move.
-				System.IO.File.Move(oldNode.Tag.ToString(),newNode.Tag.ToString()+System.IO.Path.DirectorySeparatorChar+oldNode.Text+".url");
-				oldNode.Tag = newNode.Tag.ToString() + System.IO.Path.DirectorySeparatorChar + oldNode.Text +".url";
-				newNode.Nodes.Add((TreeNode)oldNode.Clone());
-				oldNode.Remove();
-				System.IO.File.Delete(oldPath);
-			}		
+				MessageBox.Show(ex.Message);
+			}
 		}
 
 		private void bt_new_Click(object sender, System.EventArgs e)
@@ -307,6 +323,7 @@ namespace Browser.Net
 			NewFolder nf = new NewFolder();
 			nf.Owner = this;
 			nf.ShowDialog();
+			nf.Dispose();
 		}
 
 		private void UpdateFavorites_Closed(object sender, System.EventArgs e)

@@ -18,7 +18,7 @@ namespace Browser.Net
         }
         public void writeDataSet(string path,DataSet ds)
         {
-            ds.WriteXml(  Environment.CurrentDirectory + @"..\..\..\xmlcontrol\"+path);
+            ds.WriteXml(  Environment.CurrentDirectory + @"\..\..\..\xmlcontrol\"+path);
         }
     }
 }

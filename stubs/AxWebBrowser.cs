@@ -1,6 +1,7 @@
 // Plain stand-in for AxSHDocVw.AxWebBrowser, Internet Explorer's ActiveX browser, which can't be had
 // here: it loads a page through System.Net or from disk, shows its text and its links (each can be
 // clicked), keeps a history and raises the events this program handles. It renders nothing else.
+// As the ActiveX control, it exists once its window is made and is driven from that window's thread.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -99,7 +100,12 @@ namespace AxSHDocVw
 
 		public object Application
 		{
-			get { return this; }
+			get
+			{
+				if (!IsHandleCreated)
+					throw new InvalidOperationException("The browser control has not been created.");
+				return this;
+			}
 		}
 
 		public string LocationURL
@@ -136,8 +142,10 @@ namespace AxSHDocVw
 			Open(Environment.GetEnvironmentVariable("BROWSER_HOME") ?? "about:blank", -1);
 		}
 
+		// The level is a number, as IE's REFRESH_* constants.
 		public void Refresh2(ref object Level)
 		{
+			Convert.ToInt32(Level);
 			if (current >= 0)
 				Open((string)history[current], current);
 		}
@@ -153,10 +161,7 @@ namespace AxSHDocVw
 		private void Open(string url, int index)
 		{
 			if (InvokeRequired)
-			{
-				Invoke((MethodInvoker)delegate { Open(url, index); });
-				return;
-			}
+				throw new InvalidOperationException("The browser control is used from a thread other than its own.");
 			if (!IsHandleCreated)
 				CreateHandle();
 			int id = ++load;

@@ -37,9 +37,9 @@ namespace Browser.Net.MyClass
 
 		public static void Write(string path,string content)
 		{
-			// FileMode.Open writes from offset 0 without truncating, so a shorter content leaves
-			// the old tail bytes in place.
-			using ( FileStream fs = File.Open(path,FileMode.Open))
+			// FileMode.Truncate empties the existing file first, so no old bytes are left after
+			// the content.
+			using ( FileStream fs = File.Open(path,FileMode.Truncate))
 			{
 			Encoding enc = Encoding.GetEncoding("gb2312");
 			byte[] bt = enc.GetBytes(content);

@@ -88,15 +88,16 @@ namespace Browser.Net.Tests
 		}
 
 		[Fact]
-		public void BlankTargetOpensNewTabAndPointingAtLinkShowsItsAddress()
+		public void BlankTargetOpensNewTabAndPointingAtLinkShowsItsAddressInStatusBar()
 		{
 			string a = Page("a.htm", "Page A", "<a href=\"b.htm\" target=\"_blank\">B</a>");
 			Page("b.htm", "Page B", "");
 			Start();
 			IEWindow ie = Type(a);
-			AnswerMessage("OK");
 			Call(Link(ie, "B"), "OnMouseEnter", EventArgs.Empty);
-			Assert.Equal(new Uri(Path.Combine(Dir, "b.htm")).AbsoluteUri, Messages.Single());
+			Pump();
+			Assert.Equal(new Uri(Path.Combine(Dir, "b.htm")).AbsoluteUri, Main.sb_status.Text);
+			Assert.Empty(Unexpected);
 			Follow(Link(ie, "B"));
 			IEWindow popup = (IEWindow)Main.dp_main.ActiveDocument;
 			Until(() => popup.TabText == "Page B");
@@ -121,12 +122,20 @@ namespace Browser.Net.Tests
 			Encoding gb2312 = Encoding.GetEncoding("GB2312");
 			string page = Path.Combine(Dir, "c.htm");
 			File.WriteAllBytes(page, gb2312.GetBytes("<title>中文</title>\n你好"));
+			string utf8 = Path.Combine(Dir, "u.htm");
+			File.WriteAllBytes(utf8, Encoding.UTF8.GetBytes("<meta charset=\"utf-8\">你好"));
 			string saved = Path.Combine(Dir, "saved.htm");
 			Start();
 			Main.fc_url.Text = page;
 			AnswerFile(Get(Main, "sfd_save"), saved, "Save");
 			Handle(Main, "menuItem7_Click");
 			Assert.Equal(gb2312.GetBytes("<title>中文</title>\r\n你好\r\n"), File.ReadAllBytes(saved));
+			Main.fc_url.Text = utf8;
+			AnswerFile(Get(Main, "sfd_save"), utf8 + ".saved", "Save");
+			Handle(Main, "menuItem7_Click");
+			Assert.Equal(gb2312.GetBytes("<meta charset=\"utf-8\">你好\r\n"), File.ReadAllBytes(utf8 + ".saved"));
+			Browser.Net.MyClass.FileControl.Write(saved, "短");
+			Assert.Equal(gb2312.GetBytes("短"), File.ReadAllBytes(saved));
 			Main.fc_url.Text = Path.Combine(Dir, "missing.htm");
 			AnswerFile(Get(Main, "sfd_save"), Path.Combine(Dir, "other.htm"), "Save");
 			AnswerMessage("OK");

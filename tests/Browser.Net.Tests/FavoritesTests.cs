@@ -110,7 +110,7 @@ namespace Browser.Net.Tests
 		[Fact]
 		public void AddToFavoritesWritesShortcutNamedAfterTitleAndRebuildsPane()
 		{
-			string a = Page("a.htm", "Page A", "");
+			string a = Page("a.htm", "Page A/B", "");
 			Start();
 			Handle(Main, "mi_Favor_Click");
 			Assert.Empty(Unexpected);
@@ -124,9 +124,9 @@ namespace Browser.Net.Tests
 				Press(dialog, "确定");
 			});
 			Handle(Main, "mi_Favor_Click");
-			Assert.Equal("Page A", name);
-			Assert.Equal("[InternetShortcut]\r\nURL=" + a + "\r\n", File.ReadAllText(Path.Combine(FavoritesDir, "Page A.url")));
-			Assert.Equal(new[] { "Page A" }, Texts(Pane.tv_colltion.Nodes));
+			Assert.Equal("Page A/B", name);
+			Assert.Equal("[InternetShortcut]\r\nURL=" + a + "\r\n", File.ReadAllText(Path.Combine(FavoritesDir, "Page A-B.url")));
+			Assert.Equal(new[] { "Page A-B" }, Texts(Pane.tv_colltion.Nodes));
 		}
 
 		[Fact]
@@ -231,17 +231,40 @@ namespace Browser.Net.Tests
 		{
 			Bookmark("a.url", "http://a.example/", true);
 			Bookmark(Path.Combine("Target", "t.url"), "http://t.example/", true);
-			Bookmark(Path.Combine("Old", "b.url"), "http://b.example/", true);
+			// A folder whose name starts with a dot has the Hidden flag beside Directory.
+			Bookmark(Path.Combine(".Old", "b.url"), "http://b.example/", true);
 			Bookmark(Path.Combine("Other", "o.url"), "http://o.example/", true);
 			UpdateFavorites organize = Organize();
 			TreeNode root = organize.tv_colltion.Nodes[0];
 			Drag(organize, Node(root.Nodes, "a"), Node(root.Nodes, "Target"));
 			Drag(organize, Node(root.Nodes, "Other", "o"), Node(root.Nodes, "Target", "t"));
-			Drag(organize, Node(root.Nodes, "Old"), Node(root.Nodes, "Target"));
+			Drag(organize, Node(root.Nodes, ".Old"), Node(root.Nodes, "Target"));
 			Assert.Equal(new[] { "a.url", "o.url", "t.url" }, Directory.GetFiles(Path.Combine(FavoritesDir, "Target")).Select(Path.GetFileName).OrderBy(n => n));
-			Assert.True(File.Exists(Path.Combine(FavoritesDir, "Target", "Old", "b.url")));
-			Delete(organize, Node(root.Nodes, "Target", "Old", "b"));
-			Assert.Empty(Directory.GetFiles(Path.Combine(FavoritesDir, "Target", "Old")));
+			Assert.True(File.Exists(Path.Combine(FavoritesDir, "Target", ".Old", "b.url")));
+			Delete(organize, Node(root.Nodes, "Target", ".Old", "b"));
+			Assert.Empty(Directory.GetFiles(Path.Combine(FavoritesDir, "Target", ".Old")));
+		}
+
+		[Fact]
+		public void DragOffNodesIntoItselfOrOfTheRootMovesNothingAndANameInUseIsReported()
+		{
+			Bookmark("a.url", "http://a.example/", true);
+			Bookmark(Path.Combine("Target", "a.url"), "http://t.example/", true);
+			Directory.CreateDirectory(Path.Combine(FavoritesDir, "Target", "Inner"));
+			UpdateFavorites organize = Organize();
+			TreeNode root = organize.tv_colltion.Nodes[0];
+			TreeNode target = Node(root.Nodes, "Target");
+			Drag(organize, target, null);
+			Drag(organize, target, target);
+			Drag(organize, target, Node(target.Nodes, "Inner"));
+			Drag(organize, root, target);
+			AnswerMessage("OK");
+			Drag(organize, Node(root.Nodes, "a"), target);
+			Assert.Single(Messages);
+			Assert.Empty(Unexpected);
+			Assert.Equal(new[] { "Target", "a" }, Texts(root.Nodes));
+			Assert.Equal(new[] { "Inner", "a" }, Texts(target.Nodes));
+			Assert.Equal("http://t.example/", File.ReadAllText(Path.Combine(FavoritesDir, "Target", "a.url")).Split('=', '\r')[2]);
 		}
 	}
 }
