@@ -123,8 +123,9 @@ namespace Browser.Net
 		/// </summary>
 		public static string FolderPath()
 		{
-			if (Environment.GetFolderPath(Environment.SpecialFolder.Favorites)!="")
-				return Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+			string favorites=Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+			if (favorites!="")
+				return favorites;
 			string temp=System.Environment.SystemDirectory;
 			temp=temp.Substring(0,temp.IndexOf(System.IO.Path.DirectorySeparatorChar)+1);
 			return temp+"Documents and Settings"+System.IO.Path.DirectorySeparatorChar+Environment.UserName +System.IO.Path.DirectorySeparatorChar+"Favorites";

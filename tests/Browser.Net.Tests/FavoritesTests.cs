@@ -264,7 +264,7 @@ namespace Browser.Net.Tests
 			Assert.Empty(Unexpected);
 			Assert.Equal(new[] { "Target", "a" }, Texts(root.Nodes));
 			Assert.Equal(new[] { "Inner", "a" }, Texts(target.Nodes));
-			Assert.Equal("http://t.example/", File.ReadAllText(Path.Combine(FavoritesDir, "Target", "a.url")).Split('=', '\r')[2]);
+			Assert.Contains("\r\nURL=http://t.example/\r\n", File.ReadAllText(Path.Combine(FavoritesDir, "Target", "a.url")));
 		}
 	}
 }
