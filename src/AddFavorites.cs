@@ -229,7 +229,6 @@ namespace Browser.Net
 		/// </summary>
 		private void AddFavorites_Closed(object sender, System.EventArgs e)
 		{
-			MainBrowser mb=(MainBrowser)this.Owner;
 			foreach ( WeifenLuo.WinFormsUI.DockContent dc in mb.dp_main.Contents )
 				if ( dc.GetType().ToString()=="Browser.Net.Favorites") 
 				{

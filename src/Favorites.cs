@@ -231,8 +231,7 @@ namespace Browser.Net
 		{
 		
 			object a =0 ;
-			string s="";
-			object o = s;
+			object o = "";
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 			ax.Navigate(url,ref a,ref o,ref o,ref o);
 		

@@ -505,9 +505,8 @@ namespace Browser.Net
 			opf_newfile.Filter = "Html 文件|*.htm";
 			if(opf_newfile.ShowDialog() == DialogResult.OK)
 			{
-				string fileName = opf_newfile.FileName;
 				//创建新的浏览窗口
-				greatPage(fileName);
+				greatPage(opf_newfile.FileName);
 			}
 		}
 
@@ -541,7 +540,7 @@ namespace Browser.Net
 						// first. The file is then created empty before FileControl.Write fills it.
 						if(System.IO.File.Exists(sfd_save.FileName))
 							System.IO.File.Delete(sfd_save.FileName);
-						using(System.IO.FileStream gty = new System.IO.FileStream(sfd_save.FileName,System.IO.FileMode.CreateNew)){}
+						using(new System.IO.FileStream(sfd_save.FileName,System.IO.FileMode.CreateNew)){}
 						Browser.Net.MyClass.FileControl.Write(sfd_save.FileName,all);
 						oda.Close();
 					}

@@ -126,8 +126,7 @@ namespace Browser.Net
 					else
 					{
 						//文件
-						string temp = tn.Tag.ToString();
-						FileInfo file = new FileInfo(temp);
+						FileInfo file = new FileInfo(tn.Tag.ToString());
 						// .url is always appended, so typing "news.url" produces "news.url.url".
 						file.MoveTo(file.Directory.FullName + Path.DirectorySeparatorChar + this.tb_name.Text + ".url");
 						tn.Text = this.tb_name.Text;

@@ -249,12 +249,9 @@ namespace Browser.Net
 
 		private void tv_colltion_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			TreeNode oldNode = new TreeNode();
+			TreeNode oldNode = (TreeNode)e.Data.GetData(typeof(TreeNode));
 			TreeNode newNode = tv_colltion.SelectedNode;
 
-			TreeNode temp	 = new TreeNode();
-
-			oldNode = (TreeNode)e.Data.GetData(oldNode.GetType());
 			// A drop that brings no entry or misses every node does nothing.
 			if (oldNode == null || newNode == null)
 				return;

@@ -25,7 +25,7 @@ namespace Browser.Net.MyClass
 			using ( FileStream fs = File.Open(path,FileMode.Open))
 			{
 				byte[] bt = new byte[fs.Length];
-				fs.Read(bt,0,Convert.ToInt32(fs.Length));
+				fs.Read(bt,0,bt.Length);
 
 			Encoding enc = Encoding.GetEncoding("gb2312");
 			readStr = enc.GetString(bt);
