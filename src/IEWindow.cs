@@ -125,10 +125,10 @@ namespace Browser.Net
 		public void openB(string url,AxSHDocVw.AxWebBrowser ax)
 		{
 		
-			object a =0 ;
-			object o = "";
+			object flags =0 ;
+			object empty = "";
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-			ax.Navigate(url,ref a,ref o,ref o,ref o);
+			ax.Navigate(url,ref flags,ref empty,ref empty,ref empty);
 		
 		
 		

@@ -341,8 +341,8 @@ namespace Browser.Net
 				// and the exception is swallowed below.
 				if(this.dp_main.ActiveDocument.GetType().ToString().Equals("Browser.Net.IEWindow"))
 				{
-					IEWindow great = (IEWindow)dp_main.ActiveDocument;
-					great.b_oa.GoBack();
+					IEWindow ie = (IEWindow)dp_main.ActiveDocument;
+					ie.b_oa.GoBack();
 				}
 			}
 			catch(Exception)
@@ -357,8 +357,8 @@ namespace Browser.Net
 			{
 				if(this.dp_main.ActiveDocument.GetType().ToString().Equals("Browser.Net.IEWindow"))
 				{
-					IEWindow great = (IEWindow)dp_main.ActiveDocument;
-					great.b_oa.GoForward();
+					IEWindow ie = (IEWindow)dp_main.ActiveDocument;
+					ie.b_oa.GoForward();
 				}
 			}
 			catch(Exception)
@@ -373,8 +373,8 @@ namespace Browser.Net
 			{
 				if(this.dp_main.ActiveDocument.GetType().ToString().Equals("Browser.Net.IEWindow"))
 				{
-					IEWindow great = (IEWindow)dp_main.ActiveDocument;
-					great.b_oa.Stop();
+					IEWindow ie = (IEWindow)dp_main.ActiveDocument;
+					ie.b_oa.Stop();
 				}
 			}
 			catch(Exception)
@@ -389,8 +389,8 @@ namespace Browser.Net
 			{
 				if(this.dp_main.ActiveDocument.GetType().ToString().Equals("Browser.Net.IEWindow"))
 				{
-					IEWindow great = (IEWindow)dp_main.ActiveDocument;
-					great.b_oa.GoHome();
+					IEWindow ie = (IEWindow)dp_main.ActiveDocument;
+					ie.b_oa.GoHome();
 				}
 			}
 			catch(Exception)
@@ -405,11 +405,11 @@ namespace Browser.Net
 			{
 				if(this.dp_main.ActiveDocument.GetType().ToString().Equals("Browser.Net.IEWindow"))
 				{
-					IEWindow great = (IEWindow)dp_main.ActiveDocument;
+					IEWindow ie = (IEWindow)dp_main.ActiveDocument;
 					// Refresh2 takes its level by reference, so a local variable is needed
 					// rather than a literal; 3 is REFRESH_COMPLETELY.
 					Object oRefresh = 3;
-					great.b_oa.Refresh2(ref oRefresh);
+					ie.b_oa.Refresh2(ref oRefresh);
 				}
 			}
 			catch(Exception)
@@ -449,8 +449,8 @@ namespace Browser.Net
 			{
 				// A null cast yields null, so with no tab open the dialog is skipped. Non-browser
 				// content throws and is reported in a message box.
-				IEWindow oda = (IEWindow)dp_main.ActiveContent;
-				if(oda != null)
+				IEWindow ie = (IEWindow)dp_main.ActiveContent;
+				if(ie != null)
 				{
 					AddFavorites newAdd = new AddFavorites();
 					newAdd.Owner = this;
@@ -493,9 +493,9 @@ namespace Browser.Net
 		private void mi_about_Click(object sender, System.EventArgs e)
 		{
 			//关于菜单的处理函数
-			About oda = new About();
-			oda.Owner = this;
-			oda.ShowDialog();
+			About about = new About();
+			about.Owner = this;
+			about.ShowDialog();
 		}
 
 		private void menuItem2_Click(object sender, System.EventArgs e)
@@ -529,12 +529,12 @@ namespace Browser.Net
 						// The text is decoded in the charset that the page declares in its header
 						// or its first bytes, and as GB2312 where it declares none.
 						System.Text.RegularExpressions.Match charset = System.Text.RegularExpressions.Regex.Match(wc.ResponseHeaders["Content-Type"]+Encoding.ASCII.GetString(bt,0,Math.Min(bt.Length,1024)),"charset=[\"']?([-\\w]+)",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-						System.IO.StreamReader oda = new System.IO.StreamReader(s,Encoding.GetEncoding(charset.Success ? charset.Groups[1].Value : "GB2312"));
+						System.IO.StreamReader reader = new System.IO.StreamReader(s,Encoding.GetEncoding(charset.Success ? charset.Groups[1].Value : "GB2312"));
 						string str;
 						string all = "";
 						// ReadLine drops the original line endings, and each line is rejoined with
 						// CRLF. A page with no final newline gains one.
-						while((str = oda.ReadLine()) != null)
+						while((str = reader.ReadLine()) != null)
 							all += str + "\r\n";
 						// FileMode.CreateNew throws if the file exists, so any old file is deleted
 						// first. The file is then created empty before FileControl.Write fills it.
@@ -542,7 +542,7 @@ namespace Browser.Net
 							System.IO.File.Delete(sfd_save.FileName);
 						using(new System.IO.FileStream(sfd_save.FileName,System.IO.FileMode.CreateNew)){}
 						Browser.Net.MyClass.FileControl.Write(sfd_save.FileName,all);
-						oda.Close();
+						reader.Close();
 					}
 				}
 			}
