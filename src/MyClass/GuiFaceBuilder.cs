@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Data;
 
 namespace Browser.Net.MyClass
